@@ -8,9 +8,9 @@ using System.Threading;
 using System.Windows.Forms;
 
 using COMLIB.AUDIT_TRAIL_SYSTEM;
-using COMLIB.HURON_LOW_LEVEL.HuronLowLevel.DJHuron;
+using static COMLIB.HURON_LOW_LEVEL.HuronLowLevel.DJHuron;
 using COMLIB.OS_UTILITIES;
-using COMLIB.OS_UTILITIES.DJOS;
+using static COMLIB.OS_UTILITIES.DJOS;
 using COMLIB.XML_INI;
 
 namespace UgmaIniUpdater
@@ -440,7 +440,7 @@ namespace UgmaIniUpdater
 
                 // The delete is recorded before the file is copied and removed. The event category
                 // follows the product's NTEP_APPROVED flag.
-                AuditTrailDatabase.LogEvent(new AuditTrailRecord((Product.NTEP_APPROVED ? ENUM_AUDIT_TRAIL_EVENT.PRODUCT_NTEP : ENUM_AUDIT_TRAIL_EVENT.PRODUCT_GENERAL),
+                AuditTrailDatabase.LogEvent(new AuditTrailRecord((Product.NTEP_APPROVED ? ENUM_AUDIT_TRAIL_EVENT.NTEP_PRODUCT : ENUM_AUDIT_TRAIL_EVENT.PRODUCT),
                     "DELETED " + Product.Product + " - " + Product.IssueNumber,
                      ENUM_AUDIT_TRAIL_EVENT_ACTION.DELETE,
                     "DjUpdateProducts"));
@@ -532,7 +532,7 @@ namespace UgmaIniUpdater
                                     System.IO.File.Delete(ProductsOnInstrument[i].FileName);
 
                                     Step = "Adding audit trail delete event";
-                                    AuditTrailDatabase.LogEvent(new AuditTrailRecord((ProductsOnInstrument[i].NTEP_APPROVED ? ENUM_AUDIT_TRAIL_EVENT.PRODUCT_NTEP : ENUM_AUDIT_TRAIL_EVENT.PRODUCT_GENERAL),
+                                    AuditTrailDatabase.LogEvent(new AuditTrailRecord((ProductsOnInstrument[i].NTEP_APPROVED ? ENUM_AUDIT_TRAIL_EVENT.NTEP_PRODUCT : ENUM_AUDIT_TRAIL_EVENT.PRODUCT),
                                         "DDELETED " + ProductsOnInstrument[i].Product + " - " + ProductsOnInstrument[i].IssueNumber,
                                          ENUM_AUDIT_TRAIL_EVENT_ACTION.DELETE,
                                         "DjUpdateProducts"));
@@ -545,7 +545,7 @@ namespace UgmaIniUpdater
                                     System.IO.File.Copy(NewProductFileName, NewDestination);
                                     
                                     Step = "Adding audit trail add event";
-                                    AuditTrailDatabase.LogEvent(new AuditTrailRecord((NewProduct.NTEP_APPROVED ? ENUM_AUDIT_TRAIL_EVENT.PRODUCT_NTEP : ENUM_AUDIT_TRAIL_EVENT.PRODUCT_GENERAL),
+                                    AuditTrailDatabase.LogEvent(new AuditTrailRecord((NewProduct.NTEP_APPROVED ? ENUM_AUDIT_TRAIL_EVENT.NTEP_PRODUCT : ENUM_AUDIT_TRAIL_EVENT.PRODUCT),
                                         "Added " + NewProduct.Product + " - " + NewProduct.IssueNumber,
                                         ENUM_AUDIT_TRAIL_EVENT_ACTION.ADD,
                                         "DjUpdateProducts"));
@@ -577,7 +577,7 @@ namespace UgmaIniUpdater
 						System.IO.File.Copy(NewProductFileName,NewDestination);
 
 
-                        AuditTrailDatabase.LogEvent(new AuditTrailRecord((NewProduct.NTEP_APPROVED ? ENUM_AUDIT_TRAIL_EVENT.PRODUCT_NTEP : ENUM_AUDIT_TRAIL_EVENT.PRODUCT_GENERAL),
+                        AuditTrailDatabase.LogEvent(new AuditTrailRecord((NewProduct.NTEP_APPROVED ? ENUM_AUDIT_TRAIL_EVENT.NTEP_PRODUCT : ENUM_AUDIT_TRAIL_EVENT.PRODUCT),
                             "Added " + NewProduct.Product + " - " + NewProduct.IssueNumber,
                              ENUM_AUDIT_TRAIL_EVENT_ACTION.ADD,
                             "DjUpdateProducts"));

@@ -16,6 +16,24 @@ using System.Drawing;
 
 namespace COMLIB.OS_UTILITIES
 {
+    public static class DJOS
+    {
+        public static OS_Utilities OS = new OS_Utilities();
+    }
+
+    //*************************************
+    public class OsDirectorySystemPathStructure
+    {
+        public readonly string CE_PATH;
+        public readonly string XP_RELATIVE_PATH;
+
+        public OsDirectorySystemPathStructure(string ce_path, string xp_relative_path)
+        {
+            CE_PATH = ce_path;
+            XP_RELATIVE_PATH = xp_relative_path;
+        }
+    }
+
     public class OS_Utilities
     {
         public static Int32 FileCount = 0;
@@ -100,10 +118,9 @@ namespace COMLIB.OS_UTILITIES
 
             result = queryString.Split(stringSeparators, StringSplitOptions.None);
             
-            // Relies on the OS version string having at least three space-separated tokens, with
-            // the third being "CE" on the device. A shorter string throws IndexOutOfRangeException
-            // instead of returning false.
-            if (result[2] == "CE")
+            // The third space-separated token is "CE" on the device. A shorter string, such as
+            // "Unix 6.1.0.0", is not CE.
+            if (result.Length > 2 && result[2] == "CE")
             {
                 bRetVal = true;
             }
@@ -495,6 +512,10 @@ namespace COMLIB.OS_UTILITIES
                 {
                     Path = Path.Substring("file:\\".Length);
                 }
+                else if (Path.StartsWith("file:/"))
+                {
+                    Path = Path.Substring("file:".Length);
+                }
             }
             return Path;
         }
@@ -502,7 +523,8 @@ namespace COMLIB.OS_UTILITIES
         //*************************************
         private string GetEnvPath(ENUM_DIR_PATH Path)
         {
-            string EnvPath = "";
+            // The variable is named after the folder, e.g. PRODUCT_DIRECTORY; unset gives "".
+            string EnvPath = Environment.GetEnvironmentVariable(Path.ToString()) ?? "";
             return EnvPath;
         }
 
@@ -591,8 +613,8 @@ namespace COMLIB.OS_UTILITIES
             }
             else
             {
-                // GetEnvPath always returns an empty string, so on a PC the XP_RELATIVE_PATH from
-                // the table is always used.
+                // A folder named by an environment variable is used first, otherwise the
+                // XP_RELATIVE_PATH from the table.
                 NewRetVal = GetEnvPath(SystemPath);
                 if (NewRetVal == "")
                 {
@@ -777,8 +799,8 @@ namespace COMLIB.OS_UTILITIES
         //*************************************
         public string GetExeDir()
         {
-            // CodeBase is a URI, not a file path. Path.GetDirectoryName turns its slashes into
-            // backslashes, leaving a "file:\" prefix that is removed next.
+            // CodeBase is a URI, not a file path. Path.GetDirectoryName leaves a "file:\" prefix on
+            // Windows and a "file:/" prefix under Mono on Linux; either is removed next.
             string DirectoryName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
             DirectoryName = StripOutFileColonColon(DirectoryName);
             return DirectoryName;

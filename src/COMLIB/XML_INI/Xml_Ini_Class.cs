@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using System.Collections;
-using COMLIB.CHECKSUM.DJChecksum;
+using static COMLIB.CHECKSUM.DJChecksum;
 
 
 namespace COMLIB.XML_INI

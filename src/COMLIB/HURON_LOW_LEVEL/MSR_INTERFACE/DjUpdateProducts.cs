@@ -220,6 +220,19 @@ namespace COMLIB.HURON_LOW_LEVEL.MSR_INTERFACE
     };
 
     /// <summary>
+    /// A setpoint is one 4-byte number: voltages are read as the float, ids and flags as the
+    /// integer. Both fields share the same 4 bytes.
+    /// </summary>
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Explicit)]
+    public struct STRUCT_MSR_SETPOINT_VALUE
+    {
+        [System.Runtime.InteropServices.FieldOffset(0)]
+        public float value_float;
+        [System.Runtime.InteropServices.FieldOffset(0)]
+        public System.Int32 value_int;
+    };
+
+    /// <summary>
     /// Statuses are grouped by the comments, but the numeric order is not grouped. Fit test and
     /// daily check statuses occur in several separate runs, so a test such as "status between X and
     /// Y" does not select one mode's statuses. Add new members only before STATUS_MAX.

@@ -188,6 +188,7 @@ namespace UgmaIniUpdater
         {
             // Disabled first so the update runs only once.
             AutoStart.Enabled = false;
+            UpdateIniFile();
             UpdateProductCalibrations();
             WrapUpTest();
         }
@@ -413,7 +414,7 @@ namespace UgmaIniUpdater
 
             AuditTrailDatabase.LogEvent(new AuditTrailRecord(ENUM_AUDIT_TRAIL_EVENT.NTEP_CONFIG,
                "INSTALLED NTEP_CERT.INI",
-                ENUM_AUDIT_TRAIL_EVENT_ACTION.DELETE,
+                ENUM_AUDIT_TRAIL_EVENT_ACTION.ADD,
                "DjUpdateProducts"));
 
             //  Part 2 - Product cal files
@@ -533,7 +534,7 @@ namespace UgmaIniUpdater
 
                                     Step = "Adding audit trail delete event";
                                     AuditTrailDatabase.LogEvent(new AuditTrailRecord((ProductsOnInstrument[i].NTEP_APPROVED ? ENUM_AUDIT_TRAIL_EVENT.NTEP_PRODUCT : ENUM_AUDIT_TRAIL_EVENT.PRODUCT),
-                                        "DDELETED " + ProductsOnInstrument[i].Product + " - " + ProductsOnInstrument[i].IssueNumber,
+                                        "DELETED " + ProductsOnInstrument[i].Product + " - " + ProductsOnInstrument[i].IssueNumber,
                                          ENUM_AUDIT_TRAIL_EVENT_ACTION.DELETE,
                                         "DjUpdateProducts"));
 

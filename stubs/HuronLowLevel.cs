@@ -11,7 +11,7 @@ namespace COMLIB.HURON_LOW_LEVEL
             public static HuronLowLevel Huron = new HuronLowLevel();
         }
 
-        public bool LedOn;
+        private bool LedOn;
 
         public void LED(bool On)
         {

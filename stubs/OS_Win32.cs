@@ -1,7 +1,7 @@
 // STAND-IN: the instrument's Windows CE system calls (coredll), which only the instrument has.
 // Only the members that COMLIB calls are here. It changes nothing on this machine: it finds no
-// window, prints the time it is asked to set, and opens only the "BKT0:" device, whose commands
-// it prints.
+// window, prints the time it is asked to set (refusing, as Windows does, a year before 1601), and
+// opens only the "BKT0:" device, while it is there, whose commands it prints.
 using System;
 using System.Runtime.InteropServices;
 using COMLIB.HURON_LOW_LEVEL.BKT_INTERFACE;
@@ -27,6 +27,11 @@ namespace COMLIB.OS_UTILITIES
             public const uint OPEN_EXISTING = 3;
         }
 
+        /// <summary>
+        /// Whether the "BKT0:" device is there to be opened.
+        /// </summary>
+        public static bool BktAvailable = true;
+
         private static readonly IntPtr BktHandle = new IntPtr(1);
         private static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
 
@@ -51,6 +56,7 @@ namespace COMLIB.OS_UTILITIES
 
         public static uint SetLocalTime(ref SYSTEMTIME Time)
         {
+            if (Time.wYear < 1601) return 0;
             Console.WriteLine("OS_Win32.SetLocalTime: {0:D4}-{1:D2}-{2:D2} {3:D2}:{4:D2}:{5:D2}.{6:D3}",
                 Time.wYear, Time.wMonth, Time.wDay, Time.wHour, Time.wMinute, Time.wSecond, Time.wMilliseconds);
             return 1;
@@ -59,7 +65,7 @@ namespace COMLIB.OS_UTILITIES
         public static IntPtr CreateFile(string FileName, uint DesiredAccess, uint ShareMode, IntPtr SecurityAttributes,
             uint CreationDisposition, uint FlagsAndAttributes, IntPtr TemplateFile)
         {
-            return (FileName == "BKT0:") ? BktHandle : INVALID_HANDLE_VALUE;
+            return (FileName == "BKT0:" && BktAvailable) ? BktHandle : INVALID_HANDLE_VALUE;
         }
 
         public static bool CloseHandle(IntPtr Handle)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using COMLIB.MATH_FUNCTIONS.COMPLEX;
 using COMLIB.MATH_FUNCTIONS.COMPLEX_VECTOR;
 using COMLIB.MATH_FUNCTIONS.LINE_SEGMENTS;
@@ -22,6 +23,9 @@ namespace Tests
             Near(0.03, 40, new Complex("3E-2+4E+1i"));
             Near(-1, 2, new Complex(" -1+2i "));
             Near(0, 0, new Complex("abc"));
+            Near(5, 0, new Complex("5"));
+            Near(0.05, 0, new Complex("5E-2"));
+            Near(0, -2.5, new Complex("-2.5i"));
             Complex Value = new Complex(-0.25, 7);
             Near(-0.25, 7, new Complex(Value.ToExcelTypeString()));
             Near(0.5, -3, new Complex(new Complex(0.5, -3).ToExcelTypeString()));
@@ -144,6 +148,22 @@ namespace Tests
             Segments.Remove(new LineSegment(0, 10, 2, 1));
             Assert.Equal("{10,20,0,30}", Segments.ToString());
             Assert.Equal(Curve, new LineSegments(new LineSegments(Curve).ToString()).ToString());
+        }
+
+        [Fact]
+        public void SegmentReadsBackUnderADecimalComma()
+        {
+            CultureInfo Culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                LineSegment Segment = new LineSegment(new LineSegment(0.5, 1.5, 2.25, -0.75).ToString());
+                Assert.Equal(new[] { 0.5, 1.5, 2.25, -0.75 }, new[] { Segment.SegmentStart, Segment.SegmentEnd, Segment.M, Segment.b });
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = Culture;
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using COMLIB.HURON_LOW_LEVEL.BKT_INTERFACE;
 using COMLIB.OS_UTILITIES;
@@ -101,6 +102,12 @@ namespace Tests
         }
 
         [Fact]
+        public void TimeTheSystemRefusesIsNotRetriedForever()
+        {
+            Assert.True(Task.Run(() => OS.SetSystemDateTimeCE(new DateTime(1600, 1, 1))).Wait(10000));
+        }
+
+        [Fact]
         public void AutosizeLabelFitsTheText()
         {
             Label Short = new Label { Text = "A", Size = new System.Drawing.Size(500, 500) };
@@ -138,6 +145,23 @@ namespace Tests
             }
             Assert.Equal(new[] { "BKT0: command BKT_SYSTEM_RELOAD, image BKT_LOAD_CE", "BKT0: command BKT_SYSTEM_RELOAD, image BKT_LOAD_BOOT_LOADER", "BKT0: command BKT_SYSTEM_RELOAD, image BKT_LOAD_CE" },
                 Device.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        [Fact]
+        public void OpenTriesAgainOnceTheDeviceIsThere()
+        {
+            BktInterface Bkt = new BktInterface();
+            OS_Win32.BktAvailable = false;
+            try
+            {
+                Assert.False(Bkt.Open());
+            }
+            finally
+            {
+                OS_Win32.BktAvailable = true;
+            }
+            Assert.True(Bkt.Open());
+            Bkt.Close();
         }
     }
 }

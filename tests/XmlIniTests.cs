@@ -34,6 +34,7 @@ namespace Tests
             Ini.IniPut("Count", 42);
             Ini.IniPut("Ratio", 0.25);
             Ini.IniPut("Empty", "");
+            Ini.IniPut("Product", "Corn & <Maize>");
             List<double> Doubles = new List<double> { 1.5, -2 };
             List<string> Strings = new List<string> { "a", "b" };
             List<int> Ints = new List<int> { 3, 4 };
@@ -49,6 +50,7 @@ namespace Tests
             Assert.Equal(42, Read.IniGet("Count", 0));
             Assert.Equal(0.25, Read.IniGet("Ratio", 0.0));
             Assert.Equal("", Read.IniGet("Empty", "default"));
+            Assert.Equal("Corn & <Maize>", Read.IniGet("Product", ""));
             Assert.Contains("<Empty>DJ_NULL</Empty>", File.ReadAllText(FileIn("Settings.ini")));
             Assert.Equal("default", Read.IniGet("Missing", "default"));
             List<double> NoDoubles = new List<double>();
@@ -76,6 +78,8 @@ namespace Tests
             Assert.Equal("one", new XML_INI_CLASS(FileIn("Keys.ini")).IniGet("1abc", ""));
             Assert.Equal(new[] { "P_1abc=one", "a_DJS_b=two" },
                 Ini.GetKeyValues().Cast<KeyValueClass>().Select(Pair => Pair.Key + "=" + Pair.Value).OrderBy(Pair => Pair, StringComparer.Ordinal));
+            new XML_INI_CLASS(FileIn("Wheat (2)+.ini")).IniPut("A", "1");
+            Assert.Equal("1", new XML_INI_CLASS(FileIn("Wheat (2)+.ini")).IniGet("A", ""));
         }
 
         [Fact]
@@ -89,6 +93,7 @@ namespace Tests
             Assert.True(Source.IniDel("Gone"));
             Target.CopyKeys(Source, "Kept");
             Target.MoveKeys(Source, "Moved");
+            new XML_INI_CLASS(FileIn("missing/Target.ini")).MoveKeys(Source, "Kept");
             XML_INI_CLASS NewSource = new XML_INI_CLASS(FileIn("Source.ini"));
             XML_INI_CLASS NewTarget = new XML_INI_CLASS(FileIn("Target.ini"));
             Assert.False(NewSource.KeyExists("Gone"));

@@ -131,9 +131,8 @@ namespace COMLIB.OS_UTILITIES
         //*************************************
         public string AppVersion()
         {
-            // GetCallingAssembly reports the assembly that called this method, which is not always
-            // this library or the executable.
-            return Assembly.GetCallingAssembly().GetName().Version.ToString();
+            // The version of the program that is running, also when this library asks for it.
+            return Assembly.GetEntryAssembly().GetName().Version.ToString();
         }
 
         //*************************************
@@ -172,7 +171,15 @@ namespace COMLIB.OS_UTILITIES
             // Create a FileStream for each path.  Each FileStream will be created
             // with the read access to allow the sharing of the resource.
             fs1 = new FileStream(file1, FileMode.Open, FileAccess.Read, FileShare.Read);
-            fs2 = new FileStream(file2, FileMode.Open, FileAccess.Read, FileShare.Read);
+            try
+            {
+                fs2 = new FileStream(file2, FileMode.Open, FileAccess.Read, FileShare.Read);
+            }
+            catch
+            {
+                fs1.Close();
+                throw;
+            }
 
             // Check the file sizes.  If they are not the same, the files are not the same.
             if (fs1.Length != fs2.Length)
@@ -275,9 +282,8 @@ namespace COMLIB.OS_UTILITIES
                 ControlToAutosize.Font = TheLabel.Font;
                 ControlToAutosize.Text = TheLabel.Text;
 
-                // The temporary control only supplies a Graphics object for measuring. The
-                // Graphics itself is never disposed, and any exception leaves the label size
-                // unchanged.
+                // The temporary control only supplies a Graphics object for measuring. Any
+                // exception leaves the label size unchanged.
                 Graphics g = ControlToAutosize.CreateGraphics();
 
                 SizeF stringSize = new SizeF();
@@ -285,6 +291,7 @@ namespace COMLIB.OS_UTILITIES
                 // Ten pixels are added to the width as margin beyond the measured text. The height
                 // is the measured height rounded up.
                 TheLabel.Size = new Size((int)Math.Ceiling(stringSize.Width) + 10, (int)Math.Ceiling(stringSize.Height));
+                g.Dispose();
                 ControlToAutosize.Dispose();
             }
             catch
@@ -353,6 +360,8 @@ namespace COMLIB.OS_UTILITIES
                 // The value name is built from the image number, e.g. 3 gives "FW_PN_3", which
                 // matches RK_STR_SYSTEM_APP_PN.
                 RetVal = (string)systemdir.GetValue("FW_PN_" + ImageNumber.ToString(), "unknown");
+                systemdir.Close();
+                localkey.Close();
             }
             else
             {
@@ -372,6 +381,8 @@ namespace COMLIB.OS_UTILITIES
                 RegistryKey systemdir = localkey.OpenSubKey(rk.RK_PATH_SYSTEM);
 
                 RetVal = (string)systemdir.GetValue("FW_REV_" + ImageNumber.ToString(), "unknown");
+                systemdir.Close();
+                localkey.Close();
             }
             else
             {
@@ -427,6 +438,8 @@ namespace COMLIB.OS_UTILITIES
                 RegistryKey localkey = Registry.LocalMachine.OpenSubKey(rk.RK_PATH_ROOT); 
                 RegistryKey systemdir = localkey.OpenSubKey(rk.RK_PATH_SYSTEM);
                 RetVal = (string)systemdir.GetValue("MACAddress", "unknown");
+                systemdir.Close();
+                localkey.Close();
             }
             // Off the device this returns an empty string, unlike GetSerialNumber, which returns
             // "UNKNOWN".
@@ -442,6 +455,8 @@ namespace COMLIB.OS_UTILITIES
                 RegistryKey localkey = Registry.LocalMachine.OpenSubKey(rk.RK_PATH_ROOT);
                 RegistryKey systemdir = localkey.OpenSubKey(rk.RK_PATH_SYSTEM);
                 RetVal = (string)systemdir.GetValue("SerialNumber", "unknown");
+                systemdir.Close();
+                localkey.Close();
                 // Trim removes padding stored around the serial number. The cast assumes a string
                 // value, so a value of another registry type makes the cast throw.
                 RetVal = RetVal.Trim();
@@ -490,12 +505,13 @@ namespace COMLIB.OS_UTILITIES
             if (TryToSetTheTime == true) 
             {
                 OS_Win32.SYSTEMTIME systim2 = systim;
-                // SetLocalTime returns zero on failure, and this loop retries with no limit or
-                // delay. An argument the OS keeps rejecting will hang the caller here.
+                int Tries = 0;
+                // SetLocalTime returns zero on failure, and this loop tries three times, so that a
+                // time the OS keeps rejecting does not hang the caller here.
                 do
                 {
                     RetVal = OS_Win32.SetLocalTime(ref systim2);
-                } while (RetVal == 0);
+                } while (RetVal == 0 && ++Tries < 3);
 
                 // The new time is set first and the registry is saved afterwards. A time set
                 // without this save is not expected to survive a restart of the device.

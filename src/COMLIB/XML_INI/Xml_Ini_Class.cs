@@ -4,6 +4,8 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using System.Collections;
+using System.Net;
+using System.Security;
 using static COMLIB.CHECKSUM.DJChecksum;
 
 
@@ -77,10 +79,10 @@ namespace COMLIB.XML_INI
 				// For example, "my file-1.xml" becomes the root name "DJ_my_file_1". A name that
 				// is empty after this step becomes "DJ_Default".
 				string RootName = Path.GetFileNameWithoutExtension(FileName);
-				//replace the spaces and dashes, as is specified in the XML format
+				//replace the spaces, dashes and other characters that an XML name can't hold
 				for (int Index = 0; Index < RootName.Length; Index++)
 				{
-					if (RootName[Index] == ' ')
+					if (!XmlConvert.IsNCNameChar(RootName[Index]))
 					{
 						TempName = TempName + '_';
 					}
@@ -149,10 +151,20 @@ namespace COMLIB.XML_INI
 				{
 					//initial blank file
 					XmlTextWriter wri = new XmlTextWriter(file,Encoding.ASCII);
-					wri.Formatting = Formatting.Indented;
-					wri.WriteStartDocument();
-					wri.WriteStartElement(RootNodeName.Replace(' ','_'));
-					wri.WriteEndElement();
+					try
+					{
+						wri.Formatting = Formatting.Indented;
+						wri.WriteStartDocument();
+						wri.WriteStartElement(RootNodeName.Replace(' ','_'));
+						wri.WriteEndElement();
+					}
+					catch
+					{
+						// A half-written file would fail every later load.
+						wri.Close();
+						File.Delete(file);
+						throw;
+					}
 					wri.Close();
 					object[] parm = {file, "Creating Blank", "-", false, true, false};
 					SendMessageToXmlActivityLogger(parm);
@@ -547,7 +559,7 @@ namespace COMLIB.XML_INI
 			{
 				// Deleting the file first lets FileMode.CreateNew succeed. The file is rebuilt
 				// from the Hashtable in its own unordered key order, and values are written
-				// exactly as they are held in memory.
+				// with their markup characters escaped.
 				File.Delete (FullIniFilePath);
 			}
 			catch {}
@@ -564,7 +576,7 @@ namespace COMLIB.XML_INI
 				foreach (object key in keys)
 				{
 					string sKey = key.ToString();
-					string sValue = XmlTab[sKey] as string;
+					string sValue = SecurityElement.Escape(XmlTab[sKey] as string);
 					sr.WriteLine("<" + sKey + ">" + sValue + "</" + sKey + ">");
 				}
 				sr.WriteLine("</" + RootNodeName.Trim() + ">");
@@ -611,9 +623,9 @@ namespace COMLIB.XML_INI
 						{
 							XmlNode node = root.FirstChild;
 							//Let's verify that the structure is correct
-							while (node.NodeType == XmlNodeType.Element)
+							while (node != null && node.NodeType == XmlNodeType.Element)
 							{
-								if (node.Name.Trim().ToUpper() == key.Trim().ToUpper())
+								if (node.Name.Trim() == key.Trim())
 								{
 									// This assumes that every element holds a text node. IniPut
 									// guarantees that by never writing an empty value.
@@ -794,9 +806,9 @@ namespace COMLIB.XML_INI
 					{
 						XmlNode node = root.FirstChild;
 						//Let's verify that the structure is correct
-						while (node.NodeType == XmlNodeType.Element)
+						while (node != null && node.NodeType == XmlNodeType.Element)
 						{
-							if (node.Name.ToUpper() == key.ToUpper())
+							if (node.Name == key)
 							{
 								node.ParentNode.RemoveChild(node);
 								ini.Save(FullIniFilePath);
@@ -846,9 +858,10 @@ namespace COMLIB.XML_INI
 			KeyName = ProcessKey(KeyName);
 			if (Source.KeyExists(KeyName))
 			{
-				// The copy is made before the delete, so the value is never held only in memory.
+				// The copy is made before the delete, so the value is never held only in memory, and
+				// the source keeps the key unless this file now holds its value.
 				CopyKeys(Source, KeyName);
-				Source.IniDel(KeyName);					
+				if (KeyExists(KeyName) && IniGet(KeyName, "") == Source.IniGet(KeyName, "")) Source.IniDel(KeyName);					
 			}
 		}
 
@@ -912,19 +925,21 @@ namespace COMLIB.XML_INI
 						string tval = str.Substring(pos1, pos2 - pos1);
 						// The Hashtable holds one value per name, and a later duplicate replaces
 						// the earlier one. Setting save makes SaveAll rewrite the file after the
-						// reader is closed, which leaves a single copy of each key.
+						// reader is closed, which leaves a single copy of each key. Memory holds
+						// the value with its escapes such as "&amp;" read back.
 						if (! XmlTab.Contains(KeyVal))
 						{
-							XmlTab.Add(KeyVal, tval);
+							XmlTab.Add(KeyVal, WebUtility.HtmlDecode(tval));
 						}
 						else
 						{
-							MemoryUpdate(KeyVal, tval);
+							MemoryUpdate(KeyVal, WebUtility.HtmlDecode(tval));
 							save = true;
 						}
 						// The stored checksum is kept out of CheckSumString so that stamping it
-						// does not change the text being hashed. CheckSumString is name+value
-						// concatenated in file order. For example, <A>1</A><B>2</B> gives "A1B2".
+						// does not change the text being hashed. CheckSumString is name+value,
+						// as written in the file, concatenated in file order. For example,
+						// <A>1</A><B>2</B> gives "A1B2".
 						if(KeyVal == MD5Key)
 						{
 							CurrentCheckSum = tval;
@@ -992,9 +1007,9 @@ namespace COMLIB.XML_INI
 		{
 			get
 			{
-				// Builds the element text without escaping Key or Value. For example, Key "A" and
-				// Value "1" give "<A>1</A>".
-				return "<" + Key + ">" + Value + "</" + Key + ">";
+				// Builds the element text, escaping the markup characters in Value as the file
+				// does. For example, Key "A" and Value "1" give "<A>1</A>".
+				return "<" + Key + ">" + SecurityElement.Escape(Value) + "</" + Key + ">";
 			}
 		}
 

@@ -111,9 +111,10 @@ namespace COMLIB.HURON_LOW_LEVEL.BKT_INTERFACE
 				m_pBKTHandle = OS_Win32.CreateFile("BKT0:", 0, 0, IntPtr.Zero, OS_Win32.CreateFileConstants.OPEN_EXISTING, 0, IntPtr.Zero);	
 			}
 
-			// A failed open can return INVALID_HANDLE_VALUE, which is -1 and so does not pass this
-			// test; the handle is stored anyway.
+			// A failed open returns INVALID_HANDLE_VALUE, which is -1 and so does not pass this
+			// test; it is not kept, so the next Open tries again and nothing closes it.
 			m_bBKTOpen = ((int) m_pBKTHandle) > 0;
+			if (!m_bBKTOpen) m_pBKTHandle = IntPtr.Zero;
 			return m_bBKTOpen;	
 		}
 

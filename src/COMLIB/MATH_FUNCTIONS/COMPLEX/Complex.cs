@@ -83,10 +83,18 @@ namespace COMLIB.MATH_FUNCTIONS.COMPLEX
 				}
 				// A sign right after 'E' belongs to an exponent; it is skipped so that the split
 				// falls on the sign that starts the imaginary part.
-				if(ExcelString.Substring(PlusMinusLocation + EOffset - 1,1) == "E")
+				if(PlusMinusLocation != -1 && ExcelString.Substring(PlusMinusLocation + EOffset - 1,1) == "E")
 				{
 					EOffset += PlusMinusLocation + 1;
 					PlusMinusLocation = FindNextPlusOrMinus(ExcelString.Substring(EOffset));
+				}
+				// With no sign left to split on, the text is a real or an imaginary part alone.
+				if(PlusMinusLocation == -1)
+				{
+					bool ImagOnly = ExcelString.ToUpper().EndsWith("I");
+					Real = ImagOnly ? 0 : double.Parse(ExcelString);
+					Imag = ImagOnly ? double.Parse(ExcelString.Substring(0, ExcelString.Length - 1)) : 0;
+					return;
 				}
 				string RealPart = ExcelString.Substring(0,PlusMinusLocation + EOffset);
 				string ImagPart = ExcelString.Substring(PlusMinusLocation + EOffset);

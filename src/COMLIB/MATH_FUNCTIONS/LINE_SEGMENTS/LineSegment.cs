@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace COMLIB.MATH_FUNCTIONS.LINE_SEGMENTS
 {
@@ -64,7 +65,7 @@ namespace COMLIB.MATH_FUNCTIONS.LINE_SEGMENTS
             double Result = 0.0;
             try
             {
-                Result = double.Parse(Value);
+                Result = double.Parse(Value, CultureInfo.InvariantCulture);
             }
             catch { }
             return Result;
@@ -98,9 +99,9 @@ namespace COMLIB.MATH_FUNCTIONS.LINE_SEGMENTS
         public override string ToString()
         {
             // The output has the form read by the string constructor: "0,10,2,1" gives start 0,
-            // end 10, M 2, b 1. Both sides use the current culture for numbers.
-            return String.Format(SegmentStart.ToString() + "," + SegmentEnd.ToString() + "," +
-                                        M.ToString() + "," + b.ToString());
+            // end 10, M 2, b 1. Both sides write numbers with a decimal point, whatever the culture.
+            return String.Format(SegmentStart.ToString(CultureInfo.InvariantCulture) + "," + SegmentEnd.ToString(CultureInfo.InvariantCulture) + "," +
+                                        M.ToString(CultureInfo.InvariantCulture) + "," + b.ToString(CultureInfo.InvariantCulture));
         }
     }
 }

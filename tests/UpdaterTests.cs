@@ -185,6 +185,17 @@ namespace Tests
         }
 
         [Fact]
+        public void NothingIsChangedWithoutTheAuditTrail()
+        {
+            Environment.SetEnvironmentVariable("DATA_DIRECTORY", Path.Combine(Root, "missing"));
+            WriteCal(Path.Combine(Products, "Wheat.cal"), "Wheat", "11", true);
+            Run();
+            Assert.True(File.Exists(Path.Combine(Products, "Wheat.cal")));
+            Assert.Contains("WARNING: AUDIT TRAIL DATABASE DID NOT CONNECT", LogText);
+            Assert.Equal(new[] { "ERROR: AUDIT TRAIL DATABASE DID NOT CONNECT" }, Errors);
+        }
+
+        [Fact]
         public void SummaryShowsStatusErrorsAndLog()
         {
             Run();

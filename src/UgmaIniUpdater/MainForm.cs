@@ -163,9 +163,10 @@ namespace UgmaIniUpdater
             AutoStart.Enabled = true;
 
             // The LED blinks from its own thread because the UI thread is blocked during the
-            // update. The thread loops forever and is stopped only by the Abort in
-            // CloseButton_Click.
+            // update. The thread loops forever and is stopped by the Abort in CloseButton_Click,
+            // or, as a background thread, when the program ends otherwise.
             BackgroundHeartbeatThread = new Thread(new ThreadStart(HeartbeatFunction));
+            BackgroundHeartbeatThread.IsBackground = true;
             BackgroundHeartbeatThread.Start();
         }
 
@@ -276,6 +277,8 @@ namespace UgmaIniUpdater
             {
                 LogStrings.Add("WARNING: AUDIT TRAIL DATABASE DID NOT CONNECT\r\n" +
                                 "\t" + ex.Message + "\r\n");
+                // Nothing is updated without the audit trail, so the summary shows it as an error.
+                Errors.Add("ERROR: AUDIT TRAIL DATABASE DID NOT CONNECT");
             }
             
             if (AuditTrailDatabase.StaticDatabase.Connected)

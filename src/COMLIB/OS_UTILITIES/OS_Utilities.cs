@@ -506,8 +506,7 @@ namespace COMLIB.OS_UTILITIES
             {
                 OS_Win32.SYSTEMTIME systim2 = systim;
                 int Tries = 0;
-                // SetLocalTime returns zero on failure, and this loop tries three times, so that a
-                // time the OS keeps rejecting does not hang the caller here.
+                // SetLocalTime returns zero on failure; it is tried at most three times.
                 do
                 {
                     RetVal = OS_Win32.SetLocalTime(ref systim2);

@@ -191,7 +191,7 @@ namespace UgmaIniUpdater
             AutoStart.Enabled = false;
             UpdateIniFile();
             UpdateProductCalibrations();
-            WrapUpTest();
+            WrapUpUpdate();
         }
 
         private void IncrementProgress()
@@ -201,7 +201,7 @@ namespace UgmaIniUpdater
             ProgressBar.Value = ProgressBar.Value + 1;
         }
 
-        private void WrapUpTest()
+        private void WrapUpUpdate()
         {
             LogStrings.Add("Update Process Complete");
             SetInformation("");

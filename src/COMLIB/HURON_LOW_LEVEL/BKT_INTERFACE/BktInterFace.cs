@@ -143,18 +143,18 @@ namespace COMLIB.HURON_LOW_LEVEL.BKT_INTERFACE
 		{
 			bool	bResult	= false;
 
-			STRUCT_BKT_SYSTEM		explode;
-			explode.system_id	= ENUM_BKT_SYS_ID.BKT_SYS_MSR;
-			explode.response	= ENUM_BKT_RESPONSE.BKT_RESPONSE_UNSET;
-			explode.command		= ENUM_BKT_SYSTEM_TYPE.BKT_SYSTEM_RELOAD;
-			explode.image		= (uint) e;
+			STRUCT_BKT_SYSTEM		ReloadCommand;
+			ReloadCommand.system_id	= ENUM_BKT_SYS_ID.BKT_SYS_MSR;
+			ReloadCommand.response	= ENUM_BKT_RESPONSE.BKT_RESPONSE_UNSET;
+			ReloadCommand.command	= ENUM_BKT_SYSTEM_TYPE.BKT_SYSTEM_RELOAD;
+			ReloadCommand.image		= (uint) e;
 
 			// The output buffer is the same size as the input and is freed without being read, so
 			// any reply is ignored.
 			IntPtr pInBuf	= Marshal.AllocHGlobal(BKT_CMD_SIZE);
 			IntPtr pOutBuf	= Marshal.AllocHGlobal(BKT_CMD_SIZE);
 			
-			Marshal.StructureToPtr(explode, pInBuf, false);
+			Marshal.StructureToPtr(ReloadCommand, pInBuf, false);
 
 			if (_BKTCmd(IOCTL_BKT_SYSTEM_RELOAD, pInBuf, BKT_CMD_SIZE, pOutBuf, BKT_CMD_SIZE)) 
 			{

@@ -228,11 +228,10 @@ namespace COMLIB.MATH_FUNCTIONS.COMPLEX
 		{
 			Complex Result = new Complex();
 
-			// This is the squared magnitude of b, not its conjugate; a zero divisor makes it 0,
-			// giving infinity or NaN and no exception.
-			double Conj = b.Real * b.Real + b.Imag * b.Imag;
-			Result.Real = (1.0 / Conj) * (a.Real * b.Real + a.Imag * b.Imag);
-			Result.Imag = (1.0 / Conj) * (a.Imag * b.Real - a.Real * b.Imag);
+			// A zero divisor makes the squared magnitude 0, giving infinity or NaN and no exception.
+			double MagSquared = b.Real * b.Real + b.Imag * b.Imag;
+			Result.Real = (1.0 / MagSquared) * (a.Real * b.Real + a.Imag * b.Imag);
+			Result.Imag = (1.0 / MagSquared) * (a.Imag * b.Real - a.Real * b.Imag);
 
 			return Result;
 		}
@@ -242,9 +241,9 @@ namespace COMLIB.MATH_FUNCTIONS.COMPLEX
 			Complex Result = new Complex();
 			Complex ComplexA = new Complex(a,0);
 
-			double Conj = b.Real * b.Real + b.Imag * b.Imag;
-			Result.Real = (1.0 / Conj) * (ComplexA.Real * b.Real + ComplexA.Imag * b.Imag);
-			Result.Imag = (1.0 / Conj) * (ComplexA.Imag * b.Real - ComplexA.Real * b.Imag);
+			double MagSquared = b.Real * b.Real + b.Imag * b.Imag;
+			Result.Real = (1.0 / MagSquared) * (ComplexA.Real * b.Real + ComplexA.Imag * b.Imag);
+			Result.Imag = (1.0 / MagSquared) * (ComplexA.Imag * b.Real - ComplexA.Real * b.Imag);
 
 			return Result;
 		}
@@ -254,9 +253,9 @@ namespace COMLIB.MATH_FUNCTIONS.COMPLEX
 			Complex Result = new Complex();
 			Complex ComplexB = new Complex(b,0);
 
-			double Conj = ComplexB.Real * ComplexB.Real + ComplexB.Imag * ComplexB.Imag;
-			Result.Real = (1.0 / Conj) * (a.Real * ComplexB.Real + a.Imag * ComplexB.Imag);
-			Result.Imag = (1.0 / Conj) * (a.Imag * ComplexB.Real - a.Real * ComplexB.Imag);
+			double MagSquared = ComplexB.Real * ComplexB.Real + ComplexB.Imag * ComplexB.Imag;
+			Result.Real = (1.0 / MagSquared) * (a.Real * ComplexB.Real + a.Imag * ComplexB.Imag);
+			Result.Imag = (1.0 / MagSquared) * (a.Imag * ComplexB.Real - a.Real * ComplexB.Imag);
 
 			return Result;
 		}

@@ -63,12 +63,12 @@ namespace COMLIB.MATH_FUNCTIONS.LINE_SEGMENTS
 			int A = 0;
 			while(A < Segments.Count)
 			{
-				LineSegment rmCSR = Segments[A] as LineSegment;
-				if(rmCSR != null && Segment != null)
+				LineSegment ListedSegment = Segments[A] as LineSegment;
+				if(ListedSegment != null && Segment != null)
 				{
 					// Segments match by their string form, so any segment that prints the same is
 					// removed, and one that prints as empty is never removed.
-					if((Segment.ToString() == rmCSR.ToString()) && (Segment.ToString() != ""))
+					if((Segment.ToString() == ListedSegment.ToString()) && (Segment.ToString() != ""))
 					{
 						Segments.RemoveAt(A);
 						// Restarting the scan at index zero after each removal means every

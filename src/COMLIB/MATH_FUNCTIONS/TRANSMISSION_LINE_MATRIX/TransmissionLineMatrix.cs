@@ -48,9 +48,9 @@ namespace COMLIB.MATH_FUNCTIONS.TRANSMISSION_LINE_MATRIX
 
 
 		// Inductor Transmission Line Matrix
-		public static Matrix SeriesL_TM(double Inductance, double Freqeuncy)
+		public static Matrix SeriesL_TM(double Inductance, double Frequency)
 		{
-			return new Matrix(new Complex(1,0),new Complex(0, (2 * Math.PI) * Freqeuncy *Inductance),new Complex(), new Complex(1,0));
+			return new Matrix(new Complex(1,0),new Complex(0, (2 * Math.PI) * Frequency *Inductance),new Complex(), new Complex(1,0));
 		}
 
 

@@ -454,7 +454,7 @@ namespace COMLIB.OS_UTILITIES
             {
                 RegistryKey localkey = Registry.LocalMachine.OpenSubKey(rk.RK_PATH_ROOT);
                 RegistryKey systemdir = localkey.OpenSubKey(rk.RK_PATH_SYSTEM);
-                RetVal = (string)systemdir.GetValue("SerialNumber", "unknown");
+                RetVal = (string)systemdir.GetValue(rk.RK_STR_SYSTEM_SERIAL_NUMBER, "unknown");
                 systemdir.Close();
                 localkey.Close();
                 // Trim removes padding stored around the serial number. The cast assumes a string
@@ -550,7 +550,7 @@ namespace COMLIB.OS_UTILITIES
             // The array size must cover every ENUM_DIR_PATH value used as an index below. Twelve
             // slots are filled here, and any index not assigned stays null. GetOsSafeDirectory
             // would then throw on CE_PATH.
-            dirs = new OsDirectorySystemPathStructure[12];
+            dirs = new OsDirectorySystemPathStructure[(int)ENUM_DIR_PATH.ENUM_DIR_MAX];
                         
             string ExeDir = GetExeDir();
 

@@ -426,8 +426,8 @@ namespace UgmaIniUpdater
             string SerialNumber = MachineIni.IniGet("UnitSN", OS.GetSerialNumber());
             // Hyphens become underscores, so serial "AB-12" gives "AB_12_OldCals_" plus the date
             // and time. Two runs in the same minute share one folder.
-            string BackUpDir = ProgramDir + "\\" + SerialNumber.Replace('-', '_') + "_OldCals_" + DateTime.Now.ToString("yyyyMMdd_HHmm"); ;
-            DirectoryInfo backup = System.IO.Directory.CreateDirectory(BackUpDir);
+            string BackUpDir = ProgramDir + "\\" + SerialNumber.Replace('-', '_') + "_OldCals_" + DateTime.Now.ToString("yyyyMMdd_HHmm");
+            System.IO.Directory.CreateDirectory(BackUpDir);
 
             SetInformation("Preparing to back up old calibration files");
             DirectoryInfo info = new DirectoryInfo(OS.GetOsSafeDirectory(ENUM_DIR_PATH.PRODUCT_DIRECTORY));

@@ -286,8 +286,7 @@ namespace COMLIB.OS_UTILITIES
                 // exception leaves the label size unchanged.
                 Graphics g = ControlToAutosize.CreateGraphics();
 
-                SizeF stringSize = new SizeF();
-                stringSize = g.MeasureString(ControlToAutosize.Text, ControlToAutosize.Font);
+                SizeF stringSize = g.MeasureString(ControlToAutosize.Text, ControlToAutosize.Font);
                 // Ten pixels are added to the width as margin beyond the measured text. The height
                 // is the measured height rounded up.
                 TheLabel.Size = new Size((int)Math.Ceiling(stringSize.Width) + 10, (int)Math.Ceiling(stringSize.Height));
@@ -471,9 +470,7 @@ namespace COMLIB.OS_UTILITIES
         //*************************************
         public string GetHostName()
         {
-            string RetVal = "";
-            RetVal = Dns.GetHostName();
-            return RetVal;
+            return Dns.GetHostName();
         }
 
         //*************************************
@@ -504,12 +501,11 @@ namespace COMLIB.OS_UTILITIES
 
             if (TryToSetTheTime == true) 
             {
-                OS_Win32.SYSTEMTIME systim2 = systim;
                 int Tries = 0;
                 // SetLocalTime returns zero on failure; it is tried at most three times.
                 do
                 {
-                    RetVal = OS_Win32.SetLocalTime(ref systim2);
+                    RetVal = OS_Win32.SetLocalTime(ref systim);
                 } while (RetVal == 0 && ++Tries < 3);
 
                 // The new time is set first and the registry is saved afterwards. A time set

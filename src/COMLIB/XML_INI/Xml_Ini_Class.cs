@@ -36,11 +36,10 @@ namespace COMLIB.XML_INI
 		/// </summary>
 		public void UpdateCheckSum(string Seed)
 		{
-			string CheckSum = "";
 			// Reloads first so that the hash covers what is currently on disk, not a stale
 			// in-memory copy.
 			InitKeyValues();
-			CheckSum = Engine.GetMD5Hash(CheckSumString + Seed);
+			string CheckSum = Engine.GetMD5Hash(CheckSumString + Seed);
 			IniPut(MD5Key, CheckSum);
 			// Reloads again so that CurrentCheckSum picks up the value just written. Without this,
 			// IsValidFile would compare against the old checksum.
@@ -53,11 +52,10 @@ namespace COMLIB.XML_INI
 		/// <returns>true if match, false if not match</returns>
 		public bool IsValidFile(string Seed)
 		{
-			string CheckSum = "";
 			bool RetVal = false;
 			// Uses CheckSumString and CurrentCheckSum from the last load. Edits to the file made
 			// since then are only seen after a reload.
-			CheckSum = Engine.GetMD5Hash(CheckSumString + Seed);
+			string CheckSum = Engine.GetMD5Hash(CheckSumString + Seed);
 			if (CheckSum == CurrentCheckSum)
 			{
 				RetVal = true;
@@ -262,8 +260,7 @@ namespace COMLIB.XML_INI
 
 		private bool _IniGet(string key, ref string Value)
 		{
-			bool retSuccess;
-			retSuccess = MemoryGet(key, ref Value);
+			bool retSuccess = MemoryGet(key, ref Value);
 			if (! retSuccess)
 			{
 				return false;
@@ -600,10 +597,9 @@ namespace COMLIB.XML_INI
 		{
 			bool success = false;
 			string val = val_param;
-			bool keyexists = false;
 			// val is overwritten with the stored value only when the key exists. The comparison
 			// below with val_param then detects whether anything needs to be written.
-			keyexists = _IniGet(key,ref val);
+			bool keyexists = _IniGet(key,ref val);
 
 			if (! keyexists)
 			{

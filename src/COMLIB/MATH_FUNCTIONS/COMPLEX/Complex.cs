@@ -127,8 +127,7 @@ namespace COMLIB.MATH_FUNCTIONS.COMPLEX
 		/// </summary>
 		public string ToExcelTypeString()
 		{
-			string Value = "";
-			Value = Real.ToString();
+			string Value = Real.ToString();
 			if(Imag >= 0)
 			{
 				Value += "+";
@@ -313,28 +312,24 @@ namespace COMLIB.MATH_FUNCTIONS.COMPLEX
 		}
 		public static Complex Sin(Complex A)
 		{
-			Complex B = new Complex();
 			Complex j = new Complex(0,1);
-			B = -0.5 * j * (Exp(j * A) - Exp(-j * A));
+			Complex B = -0.5 * j * (Exp(j * A) - Exp(-j * A));
 			return B;
 		}
 		public static Complex Cos(Complex A)
 		{
-			Complex B = new Complex();
 			Complex j = new Complex(0,1);
-			B = 0.5 * (Exp(j * A) + Exp(-j * A));
+			Complex B = 0.5 * (Exp(j * A) + Exp(-j * A));
 			return B;
 		}
 		public static Complex Sinh(Complex A)
 		{
-			Complex B = new Complex();
-			B = 0.5 * (Exp(A) - Exp(-A));
+			Complex B = 0.5 * (Exp(A) - Exp(-A));
 			return B;
 		}
 		public static Complex Cosh(Complex A)
 		{
-			Complex B = new Complex();
-			B = 0.5 * (Exp(A) + Exp(-A));
+			Complex B = 0.5 * (Exp(A) + Exp(-A));
 			return B;
 		}
 		public static Complex Pow(Complex x, double a)

@@ -94,16 +94,13 @@ namespace COMLIB.MATH_FUNCTIONS.TRANSMISSION_LINE_MATRIX
 		public static Matrix TLM_Lossy(double Z0, Complex Permittivity, double Length, double Frequency,double Alpha)
 		{
 			Matrix ReturnMatrix = new Matrix();
-			Complex BetafL = new Complex();
-			Complex SqrtPermittivity = new Complex();
-			Complex SinhBetafL = new Complex();
 
-			SqrtPermittivity = Complex.Sqrt(Permittivity);
-			BetafL = Length * FindGamma(Frequency,Permittivity);
+			Complex SqrtPermittivity = Complex.Sqrt(Permittivity);
+			Complex BetafL = Length * FindGamma(Frequency,Permittivity);
 			// Alpha is added once to the product of gamma and length, so it is a total loss for
 			// the whole line and is not scaled by length.
 			BetafL += Alpha;
-			SinhBetafL = Complex.Sinh(BetafL);
+			Complex SinhBetafL = Complex.Sinh(BetafL);
 
 			ReturnMatrix.element11 = Complex.Cosh(BetafL);
 			ReturnMatrix.element12 = (Z0 / SqrtPermittivity) * SinhBetafL;
